@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ButtonSwitch : ButtonExtended {
+
+	public void toggleValue (bool value) {
+		showPressed (!value);
+	}
+}
