@@ -114,6 +114,7 @@ public class InertialDragLevels : MonoBehaviour
         // Uses the mouse position rather than the touch argument; on a device Unity reports the
         // first touch as the mouse.
         StartScreenPoint = new Vector3(Input.mousePosition.x, transform.position.y, InitialPosition.z);
+        CurScreenPoint = StartScreenPoint;
         CurPosition = Camera.main.ScreenToWorldPoint(StartScreenPoint);
         Offset = transform.position - CurPosition;
     }
