@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class Powerup : MonoBehaviour {
 	
@@ -13,8 +12,6 @@ public class Powerup : MonoBehaviour {
 	private float			_airstrikeRadius;
 	[SerializeField]
 	private float			_airstrikeDamage;
-	[SerializeField]
-	private GameObject		_airstrikeEffectPRFB;
 	
 	void Awake () {
 		Instance = this;
@@ -55,7 +52,7 @@ public class Powerup : MonoBehaviour {
 		if ( StoreHelper.getAirstrikeTicket ().Quantity <= 0 )
 			return null;
 		
-		return new PwpAirstrike (_airstrikeRadius, _airstrikeDamage, _airstrikeEffectPRFB);
+		return new PwpAirstrike (_airstrikeRadius, _airstrikeDamage);
 	}
 }
 
@@ -69,13 +66,11 @@ public class PwpAirstrike {
 	
 	private float		_radius;
 	private float		_damage;
-	private GameObject	_effectPRFB;
 	private bool		_armed = true;
 	
-	public PwpAirstrike (float radius, float damage, GameObject effectPRFB) {
+	public PwpAirstrike (float radius, float damage) {
 		_radius = radius;
 		_damage = damage;
-		_effectPRFB = effectPRFB;
 	}
 	
 	public void Cancel () {
@@ -89,16 +84,8 @@ public class PwpAirstrike {
 		
 		StoreHelper.getAirstrikeTicket ().Quantity--;
 		
-		if ( _effectPRFB != null )
-			Object.Instantiate (_effectPRFB, worldPoint, _effectPRFB.transform.rotation);
-		
-		// An object with several colliders is hit once, on its first IHittable.
-		List<GameObject> hit = new List<GameObject> ();
+		// Only the first IHittable component of each body takes damage.
 		foreach ( Collider2D item in Physics2D.OverlapCircleAll (worldPoint, _radius) ) {
-			
-			if ( hit.Contains (item.gameObject) )
-				continue;
-			hit.Add (item.gameObject);
 			
 			foreach ( MonoBehaviour behaviour in item.GetComponents<MonoBehaviour> () ) {
 				if ( behaviour is IHittable ) {
