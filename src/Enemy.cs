@@ -164,8 +164,9 @@ public class Enemy : HitterAbstract, IHittable {
 	
 	public void hit ( float damage) {
 		
-		// Zero damage, including hits too slow to count, plays no sound and changes nothing.
-		if ( damage <= 0 ) {
+		// Zero damage, including hits too slow to count, plays no sound and changes nothing; nor
+		// does any hit on a dying enemy, which would die and score again.
+		if ( damage <= 0 || _state == STATE_DYING ) {
 			return;
 		}
 		

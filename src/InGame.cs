@@ -94,7 +94,8 @@ public class InGame : MonoBehaviour {
 	}
 	
 	void Update () {
-		if ( Input.GetKeyUp (KeyCode.Escape) )
+		// Like the pause button, Escape waits while a tutorial is in progress.
+		if ( Input.GetKeyUp (KeyCode.Escape) && !InGameGUI.Instance.getShowingTutorial () )
 			InGameGUI.Instance.onBack ();
 		
 		// Pause, the store and tutorials freeze time; the level takes no touches then.
