@@ -31,6 +31,9 @@ public class EnemyTests : World
 		hit (3);
 		Assert.True (e.Animator.GetBool ("Die"));
 		Assert.Equal ("5440", Find<TextMesh> ("Score").text);
+		// A blast reaching a dying enemy neither kills nor scores again.
+		e.hit (100);
+		Assert.Equal ("5440", Find<TextMesh> ("Score").text);
 		Engine.Run (1.1f);
 		Assert.True (e == null && Find<AudioSource> ("Poof").isPlaying);
 	}

@@ -13,7 +13,9 @@ public class HudTests : World
 		foreach ( string b in new [] { "Continue", "Sound", "LevelSelect", "Retry" } )
 			Assert.Contains ("button " + b, show);
 		Tap ("Sound");
+		Engine.Frame ();
 		Assert.Equal (0, AudioListener.volume);
+		Assert.True (Find<Transform> ("SoundPressed").gameObject.activeSelf && !Find<Transform> ("SoundNormal").gameObject.activeSelf);
 		Tap ("Sound");
 		Assert.Equal (1, AudioListener.volume);
 		Tap ("Continue");
@@ -72,6 +74,7 @@ public class HudTests : World
 		Engine.Frame ();
 		Tap ("CloseTutorial");
 		Assert.Equal (1, Time.timeScale);
+		Assert.Contains ("button Pause", Scenes.Show ());
 		Time.timeScale = 0.5f;
 		Engine.KeyUp (KeyCode.Escape);
 		Engine.Frame ();
