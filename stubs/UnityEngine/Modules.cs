@@ -128,7 +128,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public GameObject gameObject;
-		public Collider2D collider;
 		public Vector2 relativeVelocity;
 	}
 
@@ -168,7 +167,7 @@ namespace UnityEngine
 
 		static List<Collider2D> Colliders ()
 		{
-			return Object.FindObjectsOfType (typeof(Collider2D)).Cast<Collider2D> ().Where (c => c.enabled && !c.gameObject.asset).ToList ();
+			return Object.FindObjectsOfType (typeof(Collider2D)).Cast<Collider2D> ().Where (c => c.enabled).ToList ();
 		}
 
 		public static Collider2D[] OverlapCircleAll (Vector2 point, float radius)
@@ -229,8 +228,8 @@ namespace UnityEngine
 					a.gameObject.SendMessage ("OnTriggerEnter2D", b);
 					b.gameObject.SendMessage ("OnTriggerEnter2D", a);
 				} else {
-					a.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, collider = b, relativeVelocity = vb - va });
-					b.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a, relativeVelocity = va - vb });
+					a.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, relativeVelocity = vb - va });
+					b.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, relativeVelocity = va - vb });
 				}
 			}
 			if ( a.isTrigger || b.isTrigger || a == null || b == null )
@@ -266,10 +265,8 @@ namespace UnityEngine
 		public void SetTrigger (string name) { Set (name, 1); }
 		public void SetBool (string name, bool value) { Set (name, value ? 1 : 0); }
 		public void SetInteger (string name, int value) { Set (name, value); }
-		public void SetFloat (string name, float value) { Set (name, value); }
 		public bool GetBool (string name) { return GetFloat (name) != 0; }
-		public int GetInteger (string name) { return (int)GetFloat (name); }
-		public float GetFloat (string name) { float v; return _values.TryGetValue (name, out v) ? v : 0; }
+		float GetFloat (string name) { float v; return _values.TryGetValue (name, out v) ? v : 0; }
 
 		void Set (string name, float value)
 		{
@@ -308,14 +305,6 @@ namespace UnityEngine
 			isPlaying = clip != null;
 			if ( enabled && clip != null )
 				Engine.Print ("sound: " + clip.name + (loop ? " (loop)" : "") + (AudioListener.volume == 0 ? " (muted)" : ""));
-		}
-		public void Stop () { isPlaying = false; }
-		public void PlayOneShot (AudioClip oneShot, float volumeScale = 1)
-		{
-			AudioClip keep = clip;
-			clip = oneShot;
-			Play ();
-			clip = keep;
 		}
 	}
 
@@ -392,9 +381,6 @@ namespace UnityEngine
 		public static bool HasKey (string key) { return _values.ContainsKey (key); }
 		public static int GetInt (string key, int defaultValue = 0) { return HasKey (key) ? int.Parse (_values [key]) : defaultValue; }
 		public static void SetInt (string key, int value) { _values [key] = value.ToString (); }
-		public static string GetString (string key, string defaultValue = "") { return HasKey (key) ? _values [key] : defaultValue; }
-		public static void SetString (string key, string value) { _values [key] = value; }
-		public static void DeleteAll () { _values.Clear (); }
 		public static void Save ()
 		{
 			if ( _file != null )
