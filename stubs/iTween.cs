@@ -1,5 +1,5 @@
 // Replacement for the third-party iTween Unity script (not served here), written from the game's calls:
-// Hash, MoveTo and ScaleTo with position / x / speed / time / easetype / name / oncomplete / oncompletetarget, and Stop.
+// Hash, MoveTo and ScaleTo with position / x / speed / time / easetype / oncomplete / oncompletetarget, and Stop.
 // A tween is a component on its target that advances each frame in scaled time.
 using System;
 using System.Collections;
@@ -46,8 +46,6 @@ public class iTween : MonoBehaviour
 		tween._to = args.ContainsKey ("position") ? (Vector3)args ["position"] : tween._from;
 		if ( args.ContainsKey ("x") )
 			tween._to.x = Convert.ToSingle (args ["x"]);
-		if ( args.ContainsKey ("y") )
-			tween._to.y = Convert.ToSingle (args ["y"]);
 		// iTween's default: one second, easing out exponentially.
 		tween._duration = args.ContainsKey ("speed") ? Vector3.Distance (tween._from, tween._to) / Convert.ToSingle (args ["speed"])
 			: args.ContainsKey ("time") ? Convert.ToSingle (args ["time"]) : 1f;
