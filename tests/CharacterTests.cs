@@ -6,13 +6,6 @@ using Object = UnityEngine.Object;
 
 public class CharacterTests : World
 {
-	/// <summary>A touch that only begins, so no button gets a click.</summary>
-	static void Press (float x, float y)
-	{
-		Engine.Touch (TouchPhase.Began, new Vector2 (x, y));
-		Engine.Frame ();
-	}
-
 	[Fact]
 	public void ClusterTapFiresAFanPerChargeAndItsDeathKillsTheBullets ()
 	{
@@ -22,7 +15,7 @@ public class CharacterTests : World
 		Engine.Run (0.2f);
 		int layer = LayerMask.NameToLayer ("Character");
 		Assert.False (c.SpecialUsed ());
-		Press (640, 500);
+		Touch (TouchPhase.Began, 640, 500);
 		Vector2 v = c.rigidbody2D.velocity;
 		ClusterBullet[] bullets = All<ClusterBullet> ();
 		double[] angles = bullets.Select (b => b.rigidbody2D.velocity)
@@ -32,7 +25,7 @@ public class CharacterTests : World
 			Assert.InRange (angles [i], fan [i] - 1.5, fan [i] + 1.5);
 		Assert.All (bullets, b => Assert.True (b.rigidbody2D.velocity.magnitude <= v.magnitude + 1e-3f));
 		Assert.True (Physics2D.GetIgnoreLayerCollision (layer, layer) && c.SpecialUsed ());
-		Press (640, 500);
+		Touch (TouchPhase.Began, 640, 500);
 		Assert.Equal (4, All<ClusterBullet> ().Length);
 		Engine.Run (1);
 		Assert.False (Physics2D.GetIgnoreLayerCollision (layer, layer));
@@ -64,9 +57,9 @@ public class CharacterTests : World
 		Rigidbody2D near = Body (p + Vector3.left / 2), far = Body (p - Vector3.left);
 		Enemy e = Find<Enemy> ("Enemy1");
 		e.transform.position = p + new Vector3 (0, 2);
-		Press (64, 662);
+		Touch (TouchPhase.Began, 64, 662);
 		Assert.False (k.SpecialUsed ());
-		Press (640, 500);
+		Touch (TouchPhase.Began, 640, 500);
 		Engine.Run (0.08f);
 		Assert.Equal (new Vector2 (-1.75f, 0), near.velocity);
 		Assert.Equal (Vector2.zero, far.velocity);

@@ -5,12 +5,6 @@ using Xunit;
 
 public class LevelTests : World
 {
-	static void Touch (TouchPhase phase, float x, float y)
-	{
-		Engine.Touch (phase, new Vector2 (x, y));
-		Engine.Frame ();
-	}
-
 	[Fact]
 	public void DragFromTheCatLaunchesItOppositeThePullWithArmsStretchedThenTheNextComesUp ()
 	{

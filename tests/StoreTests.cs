@@ -7,8 +7,6 @@ public class StoreTests : World
 {
 	static ButtonCounter Counter (string pack) { return Find<ButtonCounter> (pack + "Powerup"); }
 
-	static bool Enabled (string name) { return Find<Button> (name)._Enabled; }
-
 	static void OpenPowerups ()
 	{
 		Tap ("Powerups");
@@ -28,7 +26,7 @@ public class StoreTests : World
 		Assert.IsNotType<CharacterFat> (InGame.Instance.getNextCharacter ());
 
 		Tap ("StoreButton");
-		Assert.True (Find<Transform> ("StoreWindow").gameObject.activeSelf);
+		Assert.True (Active ("StoreWindow"));
 		Assert.Equal (0f, Time.timeScale);
 		Tap ("BuyExtraCat");
 		Market.Store.Instance.Paid = true;
@@ -36,7 +34,7 @@ public class StoreTests : World
 		Assert.Equal (0, Counter ("ExtraCat").Number);
 		Assert.Equal (3, Counter ("Fats").Number);
 		Tap ("CloseStore");
-		Assert.False (Find<Transform> ("StoreWindow").gameObject.activeSelf);
+		Assert.False (Active ("StoreWindow"));
 		Assert.Equal (1f, Time.timeScale);
 
 		// Out of tickets, a powerup buys one.

@@ -3,10 +3,6 @@ using Xunit;
 
 public class TutorialTests : World
 {
-	static bool Active (string name) { return Find<Transform> (name).gameObject.activeSelf; }
-
-	static bool Enabled (string name) { return Find<Button> (name)._Enabled; }
-
 	/// <summary>Closes the level's powerup tutorial; the pointer then sits below left of the powerup at main-camera x.</summary>
 	static void CloseAndPointAt (float x)
 	{

@@ -34,10 +34,21 @@ public abstract class World
 		Engine.Run (1.2f);
 	}
 
+	/// <summary>One phase of a touch, then a frame.</summary>
+	protected static void Touch (TouchPhase phase, float x, float y)
+	{
+		Engine.Touch (phase, new Vector2 (x, y));
+		Engine.Frame ();
+	}
+
 	protected static T Find<T> (string name) where T : Component
 	{
 		return Engine.Objects.First (g => g.name == name).GetComponent<T> ();
 	}
+
+	protected static bool Active (string name) { return Find<Transform> (name).gameObject.activeSelf; }
+
+	protected static bool Enabled (string name) { return Find<Button> (name)._Enabled; }
 
 	protected static T[] All<T> () where T : Object
 	{
