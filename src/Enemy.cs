@@ -156,7 +156,7 @@ public class Enemy : HitterAbstract, IHittable {
 	}
 	
 	void stopHurting () {
-		if ( !_hurt ) {
+		if ( _hurt ) {
 			_hurt = false;
 			_animator.SetBool ("Hurt", false);
 		}
@@ -194,6 +194,9 @@ public class Enemy : HitterAbstract, IHittable {
 	}
 	
 	public void die () {
+		
+		if ( _state == STATE_DYING )
+			return;
 		
 		_animator.SetBool ("Die", true);
 		_state = STATE_DYING;

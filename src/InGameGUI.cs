@@ -563,12 +563,12 @@ public class InGameGUI : MonoBehaviour, IBXListener
         if (AudioListener.volume != 0)
         {
             AudioListener.volume = 0;
-            _sound.toggleValue(true);
+            _sound.toggleValue(false);
         }
         else
         {
             AudioListener.volume = 1;
-            _sound.toggleValue(false);
+            _sound.toggleValue(true);
         }
 
     }

@@ -136,8 +136,8 @@ public class Kamikaze : Character
                 float distance = dir.magnitude;
 
                 // Linear falloff: with radius 4 and power 100, a body 1 unit away gets 75, and one
-                // on the edge gets 0.
-                float finalpower = (1.0f - (distance / radius)) * power;
+                // on or past the edge (its collider still in the circle) gets 0.
+                float finalpower = Mathf.Max(0f, 1.0f - (distance / radius)) * power;
 
                 // Each body is hit after distance / speed seconds, so farther objects react later
                 // like a travelling wave.

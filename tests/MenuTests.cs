@@ -62,8 +62,9 @@ public class MenuTests : World
 	{
 		Levels ();
 		System.Action[] steps = { () => Tap ("Next"), () => Tap ("Next"), () => Scenes.Drag (300, 360, 900, 360),
-			() => Scenes.Drag (280, 432, 880, 432), () => Scenes.Drag (900, 360, 300, 360), () => Tap ("Previous") };
-		float[] pages = { -18, -18, 0, 0, -18, 0 };
+			() => Scenes.Drag (280, 432, 880, 432), () => Scenes.Tap (1000, 600), () => Scenes.Drag (900, 360, 300, 360), () => Tap ("Previous") };
+		// A tap with no move after a swipe is no swipe.
+		float[] pages = { -18, -18, 0, 0, 0, -18, 0 };
 		for ( int i = 0; i < steps.Length; i++ ) {
 			steps [i] ();
 			Engine.Run (1.5f);
