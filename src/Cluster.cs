@@ -57,7 +57,7 @@ public class Cluster : Character {
 	
 	public override void hurt () {
 		// Taking a hit can also fire a volley, which uses a charge just like a tap.
-		if ( _State == 5 && m_charges > 0 ) {
+		if ( _State == State.Grabbed && m_charges > 0 ) {
 			
 			Fire ();
 			m_charges--;
@@ -67,9 +67,8 @@ public class Cluster : Character {
 	}
 	
 	private void OnPointerDown (Vector2 position, int touchId) {
-		if ( _State == 5 && m_charges > 0
-			&& !UIOverlap (position)
-			&& _State == 5 ) {
+		if ( _State == State.Grabbed && m_charges > 0
+			&& !UIOverlap (position) ) {
 			
 			Fire ();
 			m_charges--;
@@ -174,9 +173,9 @@ public class Cluster : Character {
 	
 	public override bool SpecialUsed () {
 		
-		if ( _State == 5 ) {
+		if ( _State == State.Grabbed ) {
 			// Counts as used once the charges run out, and in any other state.
-			return m_charges > 0 ? false : true;
+			return m_charges <= 0;
 		}
 		else {
 			return true;

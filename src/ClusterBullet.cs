@@ -25,9 +25,9 @@ public class ClusterBullet : Character {
 	public override void die () {
 		
 		// Guards the death trigger so it fires only once.
-		if ( _State != 7 ) {
+		if ( _State != State.Dying ) {
 			
-			_State = 7;
+			_State = State.Dying;
 			Animator.SetTrigger ("Die");
 		}
 	}
