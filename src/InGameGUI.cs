@@ -115,9 +115,9 @@ public class InGameGUI : MonoBehaviour, IBXListener
 
 			// The powerup panel starts collapsed to zero width; togglePowerups animates x between
 			// 0 and 1.
-			Vector3 scaleYZero = Vector3.zero;
-			scaleYZero.Set(0, _bgPWP.transform.localScale.y, _bgPWP.transform.localScale.z);
-			_bgPWP.transform.localScale = scaleYZero;
+			Vector3 scaleXZero = Vector3.zero;
+			scaleXZero.Set(0, _bgPWP.transform.localScale.y, _bgPWP.transform.localScale.z);
+			_bgPWP.transform.localScale = scaleXZero;
 			_pwpExtraCatButton.SetActive(false);
 			_pwpFatsButton.SetActive(false);
 			_pwpAirstrikeButton.SetActive(false);
@@ -235,14 +235,14 @@ public class InGameGUI : MonoBehaviour, IBXListener
 			// is actually thrown.
 			if(!_pwpAirstrikeSelected)
 			{
-				PwpAirstrike _pwpAirstrike = Powerup.Instance.Airstrike();
-				if(_pwpAirstrike != null)
+				PwpAirstrike airstrike = Powerup.Instance.Airstrike();
+				if(airstrike != null)
 				{
 					_pwpAirstrikeButton.audio.Play();
 
 					_pwpAirstrikeSelected = true;
 					
-					InGame.Instance._pwpAirstrike = _pwpAirstrike;
+					InGame.Instance._pwpAirstrike = airstrike;
 					
 					// While an airstrike is armed, every control except the airstrike button
 					// itself is disabled, so the only exits are throwing it or clicking it again

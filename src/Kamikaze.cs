@@ -145,14 +145,14 @@ public class Kamikaze : Character
             }
         }
     }
-    protected virtual IEnumerator Blast(Rigidbody2D body, Vector2 force, Vector2 explotionCenter, float delay)
+    protected virtual IEnumerator Blast(Rigidbody2D body, Vector2 force, Vector2 explosionCenter, float delay)
     {
         yield return new WaitForSeconds(delay);
 
         // The body may have been destroyed while the wave was on its way.
         if (body != null)
         {
-            body.AddForceAtPosition(force, explotionCenter);
+            body.AddForceAtPosition(force, explosionCenter);
 
             IHittable hittable = null;
 
@@ -167,7 +167,7 @@ public class Kamikaze : Character
             if (hittable != null)
             {
                 Vector2 objectPosition = body.transform.position;
-                float distance = (objectPosition - explotionCenter).magnitude;
+                float distance = (objectPosition - explosionCenter).magnitude;
                 // Damage falls as 1 / distance, so a body near the centre takes very large damage,
                 // and one at the exact centre would divide by zero.
                 hittable.hit(m_explosionDamage / distance);
