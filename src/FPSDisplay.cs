@@ -36,8 +36,7 @@ public class FPSDisplay : MonoBehaviour {
 		{
 			// display two fractional digits (f2 format)
 			float fps = _accum/_frames;
-			string format = System.String.Format("FPS: {0:F2}",fps);
-			guiText.text = format;
+			guiText.text = System.String.Format("FPS: {0:F2}",fps);
 			
 			_timeLeft = _updateInterval;
 			_accum = 0;

@@ -790,12 +790,10 @@ public class InGameGUI : MonoBehaviour, IBXListener
     /// </summary>
     public bool getShowingTutorial()
     {
-			bool showing = _tutorialGUIHandler.getShowingTutorial() 
+			return _tutorialGUIHandler.getShowingTutorial() 
 						|| _showingTutorialExtraCat 
 						|| _showingTutorialAirstrike
 						|| _showingTutorialFat;
-
-			return showing;
     }
 
     public void LevelSelectClick(Button button, Vector3 pointer)
@@ -859,7 +857,7 @@ public class InGameGUI : MonoBehaviour, IBXListener
 			star3_ON.gameObject.SetActive(true);
 		}
 
-		_finishScore.GetComponent<TextMesh>().text = totalScore.ToString();
+		_finishScore.text = totalScore.ToString();
 		_finishScore.gameObject.SetActive(true);
 
 		_background.gameObject.SetActive(true);

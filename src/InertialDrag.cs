@@ -259,12 +259,7 @@ public class InertialDrag : MonoBehaviour
 #region PRIVATE METHODS
     private bool overThreshold()
     {
-        float negDrag = _startScreenPoint.x - _currentScreenPoint.x;
-        negDrag = Mathf.Abs(negDrag);
-
-        bool _overThreshold = negDrag > _dragThreshold;
-
-        return _overThreshold;
+        return Mathf.Abs(_startScreenPoint.x - _currentScreenPoint.x) > _dragThreshold;
     }
 
     IEnumerator YieldDraggingEnd()

@@ -367,12 +367,7 @@ public class InertialDragLevels : MonoBehaviour
     #region PRIVATE METHODS
     bool overThreshold()
     {
-        float negDrag = StartScreenPoint.x - CurScreenPoint.x;
-        negDrag = Mathf.Abs(negDrag);
-
-        bool _overThreshold = negDrag > _dragThreshold;
-
-        return _overThreshold;
+        return Mathf.Abs(StartScreenPoint.x - CurScreenPoint.x) > _dragThreshold;
     }
 
     IEnumerator YieldDraggingEnd()
